@@ -1,0 +1,68 @@
+namespace Utilities.Hardware
+{
+    using System;
+    using System.Management;
+    using System.Reflection;
+    using log4net;
+
+    public static class SystemInformation
+    {
+        private static readonly ILog m_Logger = LogManager.GetLogger(MethodBase.GetCurrentMethod().DeclaringType);
+
+        /// <summary>
+        /// Never throws; returns null only if the first query block fails and no active adapter is
+        /// found. If several rows come back, the last one wins.
+        /// </summary>
+        public static ExtendedSystemInfo GetHardWareInformation()
+        {
+            ExtendedSystemInfo extendedSystemInfo = null;
+
+            try
+            {
+                extendedSystemInfo = new ExtendedSystemInfo();
+                ManagementObjectSearcher searcher1 = new ManagementObjectSearcher("SELECT * FROM Win32_ComputerSystem");
+                ManagementObjectCollection moc1 = searcher1.Get();
+                ManagementObjectSearcher searcher2 = new ManagementObjectSearcher("SELECT * FROM Win32_ComputerSystemProduct");
+                ManagementObjectCollection moc2 = searcher2.Get();
+
+                foreach (ManagementObject mo in moc1)
+                {
+                    extendedSystemInfo.ModelName = Convert.ToString(mo.Properties["Model"].Value).Trim();
+                    extendedSystemInfo.Manufacturer = Convert.ToString(mo.Properties["Manufacturer"].Value).Trim();
+                }
+                foreach (ManagementObject mo in moc2)
+                {
+                    // Guid.Parse throws on a UUID that is not a valid GUID string; the catch then
+                    // leaves Guid empty while ModelName and Manufacturer keep any value already
+                    // set.
+                    extendedSystemInfo.Guid = Guid.Parse(Convert.ToString(mo.Properties["UUID"].Value).Trim());
+                }
+            }
+            catch
+            {
+            }
+
+            try
+            {
+                // NetConnectionStatus 2 selects connected adapters only. Wifi reflects the last
+                // connected adapter listed, so a wired adapter listed after a Wi-Fi one sets it
+                // back to false.
+                ManagementObjectSearcher searcher = new ManagementObjectSearcher("SELECT NetConnectionID FROM Win32_NetworkAdapter WHERE NetConnectionStatus = 2");
+                ManagementObjectCollection moc = searcher.Get();
+
+                foreach (ManagementObject mo in moc)
+                {
+                    // Recreated here because the first try block may have failed before assigning
+                    // the object.
+                    if (extendedSystemInfo == null) extendedSystemInfo = new ExtendedSystemInfo();
+                    extendedSystemInfo.Wifi = Convert.ToString(mo.Properties["NetConnectionID"].Value).Trim().Equals("WI-FI", StringComparison.InvariantCultureIgnoreCase);
+                }
+            }
+            catch
+            {
+            }
+
+            return extendedSystemInfo;
+        }
+    }
+}
