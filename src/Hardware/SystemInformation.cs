@@ -44,9 +44,8 @@ namespace Utilities.Hardware
 
             try
             {
-                // NetConnectionStatus 2 selects connected adapters only. Wifi reflects the last
-                // connected adapter listed, so a wired adapter listed after a Wi-Fi one sets it
-                // back to false.
+                // NetConnectionStatus 2 selects connected adapters only. Wifi is true when any
+                // connected adapter is the Wi-Fi one, wherever it is listed.
                 ManagementObjectSearcher searcher = new ManagementObjectSearcher("SELECT NetConnectionID FROM Win32_NetworkAdapter WHERE NetConnectionStatus = 2");
                 ManagementObjectCollection moc = searcher.Get();
 
@@ -55,7 +54,7 @@ namespace Utilities.Hardware
                     // Recreated here because the first try block may have failed before assigning
                     // the object.
                     if (extendedSystemInfo == null) extendedSystemInfo = new ExtendedSystemInfo();
-                    extendedSystemInfo.Wifi = Convert.ToString(mo.Properties["NetConnectionID"].Value).Trim().Equals("WI-FI", StringComparison.InvariantCultureIgnoreCase);
+                    extendedSystemInfo.Wifi |= Convert.ToString(mo.Properties["NetConnectionID"].Value).Trim().Equals("WI-FI", StringComparison.InvariantCultureIgnoreCase);
                 }
             }
             catch

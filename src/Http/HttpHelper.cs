@@ -31,10 +31,12 @@ namespace Utilities.Http
             }
             else if (query.Count > 0)
             {
-                // Without encoding, the query is appended after the URI, which still carries any
-                // original query string.
+                // Without encoding, the query, original parameters included, is appended after the
+                // URI, whose own query string is dropped.
                 foreach (string key in query)
                     queryString += "&" + key + "=" + query[key];
+
+                builder.Query = string.Empty;
 
                 queryString = "?" + queryString.TrimStart('&');
             }
