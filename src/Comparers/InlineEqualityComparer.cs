@@ -15,7 +15,10 @@ namespace Utilities.Comparers
         /// </summary>
         public bool Equals(T x, T y) => cmp.Invoke(x, y);
 
-        public int GetHashCode(T obj) => obj.GetHashCode();
+        /// <summary>
+        /// The same hash for every item, so that no two items that cmp calls equal are kept apart.
+        /// </summary>
+        public int GetHashCode(T obj) => 0;
 
         public Func<T, T, bool> cmp { get; set; } = null;
     }

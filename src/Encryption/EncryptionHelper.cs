@@ -115,8 +115,13 @@ namespace Utilities.Encryption
                     // Define cryptographic stream (always use Read mode for decryption).
                     using (CryptoStream cryptoStream = new CryptoStream(memoryStream, decryptor, CryptoStreamMode.Read))
                     {
-                        // Start decrypting.
-                        cipherTextByteCount = cryptoStream.Read(plainTextBytes, 0, plainTextBytes.Length);
+                        // Start decrypting; a read may return fewer bytes than asked, so read until
+                        // the stream ends.
+                        int bytesRead;
+                        while ((bytesRead = cryptoStream.Read(plainTextBytes, cipherTextByteCount, plainTextBytes.Length - cipherTextByteCount)) > 0)
+                        {
+                            cipherTextByteCount += bytesRead;
+                        }
 
                         // Close both streams.
                         memoryStream.Close();

@@ -14,10 +14,12 @@ namespace Utilities.Guids
         public static Guid CombineGuids(Guid guid1, Guid guid2)
         {
             // Send the two Guids through an MD5 calculation and return the resulting Guid
-            MD5 md5 = MD5.Create();
-            md5.TransformBlock(guid1.ToByteArray(), 0, 16, null, 0);
-            md5.TransformFinalBlock(guid2.ToByteArray(), 0, 16);
-            return new Guid(BitConverter.ToString(md5.Hash).Replace("-", string.Empty));
+            using (MD5 md5 = MD5.Create())
+            {
+                md5.TransformBlock(guid1.ToByteArray(), 0, 16, null, 0);
+                md5.TransformFinalBlock(guid2.ToByteArray(), 0, 16);
+                return new Guid(BitConverter.ToString(md5.Hash).Replace("-", string.Empty));
+            }
         }
 
         /// <summary>
@@ -28,14 +30,16 @@ namespace Utilities.Guids
         public static Guid CombineGuids(Guid[] guids)
         {
             // Send the Guids through an MD5 calculation and return the resulting Guid
-            MD5 md5 = MD5.Create();
-            for (var i = 0; i < guids.Length - 1; i++)
+            using (MD5 md5 = MD5.Create())
             {
-                md5.TransformBlock(guids[i].ToByteArray(), 0, 16, null, 0);
-            }
+                for (var i = 0; i < guids.Length - 1; i++)
+                {
+                    md5.TransformBlock(guids[i].ToByteArray(), 0, 16, null, 0);
+                }
 
-            md5.TransformFinalBlock(guids[guids.Length - 1].ToByteArray(), 0, 16);
-            return new Guid(BitConverter.ToString(md5.Hash).Replace("-", string.Empty));
+                md5.TransformFinalBlock(guids[guids.Length - 1].ToByteArray(), 0, 16);
+                return new Guid(BitConverter.ToString(md5.Hash).Replace("-", string.Empty));
+            }
         }
     }
 }

@@ -101,6 +101,7 @@ namespace Utilities.Volumes
                 deviceHandle = CreateDeviceHandle(driveLetter, DeviceHelper.EFileAccess.GenericRead | DeviceHelper.EFileAccess.GenericWrite);
                 FlushCacheOnDevice(driveLetter, deviceHandle);
                 CloseDeviceHandle(driveLetter, deviceHandle);
+                deviceHandle = System.IntPtr.Zero;
 
                 deviceHandle = CreateDeviceHandle(driveLetter, DeviceHelper.EFileAccess.GenericRead);
 

@@ -46,6 +46,9 @@ namespace Utilities.Tests
             var comparer = new InlineEqualityComparer<int>((x, y) => x == y);
 
             Assert.Equal(new[] { 1, 2 }, new[] { 1, 1, 2 }.Distinct(comparer));
+
+            var ignoreCase = new InlineEqualityComparer<string>((x, y) => string.Equals(x, y, StringComparison.OrdinalIgnoreCase));
+            Assert.Equal(new[] { "a", "b" }, new[] { "a", "A", "b" }.Distinct(ignoreCase));
         }
 
         [Fact]
@@ -87,6 +90,7 @@ namespace Utilities.Tests
         {
             Assert.Equal("Green apple", EnumHelper.GetEnumDescription(Fruit.Apple));
             Assert.Equal("Banana", EnumHelper.GetEnumDescription(Fruit.Banana));
+            Assert.Equal("5", EnumHelper.GetEnumDescription((Fruit)5));
         }
 
         [Fact]

@@ -97,9 +97,9 @@ namespace RalvaRel.Utilities.Notification
             notifyIcon.BalloonTipText = message;
             notifyIcon.BalloonTipIcon = ToolTipIcon.Info;
             notifyIcon.ShowBalloonTip(5000);
-            // The returned task is not awaited; the icon is hidden after the same 5 seconds the
-            // balloon is asked to stay, so it does not linger in the tray.
-            Execute(() => notifyIcon.Visible = false, 5000);
+            // The returned task is not awaited; the icon is disposed, which also removes it from
+            // the tray, after the same 5 seconds the balloon is asked to stay.
+            Execute(() => notifyIcon.Dispose(), 5000);
         }
 
         private static async Task Execute(Action action, int timeoutInMilliseconds)
