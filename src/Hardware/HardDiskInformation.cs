@@ -71,24 +71,24 @@ namespace Utilities.Hardware
             List<ExtendedStorageInformation> driveIdList = new List<ExtendedStorageInformation>();
             try
             {
-                ManagementObjectSearcher partitionSearcher = new ManagementObjectSearcher("select * from Win32_DiskDrive");
+                ManagementObjectSearcher diskDriveSearcher = new ManagementObjectSearcher("select * from Win32_DiskDrive");
 
-                foreach (ManagementObject wmi_HD in partitionSearcher.Get())
+                foreach (ManagementObject diskDrive in diskDriveSearcher.Get())
                 {
-                    ManagementObjectSearcher partitionObject = new ManagementObjectSearcher(String.Format("associators of {{{0}}} where AssocClass = Win32_DiskDriveToDiskPartition", wmi_HD.Path.RelativePath));
-                    foreach (ManagementObject wmi_HD2 in partitionObject.Get())
+                    ManagementObjectSearcher partitionSearcher = new ManagementObjectSearcher(String.Format("associators of {{{0}}} where AssocClass = Win32_DiskDriveToDiskPartition", diskDrive.Path.RelativePath));
+                    foreach (ManagementObject partition in partitionSearcher.Get())
                     {
-                        ManagementObjectSearcher driveObject = new ManagementObjectSearcher(String.Format("associators of {{{0}}} where AssocClass = Win32_LogicalDiskToPartition", wmi_HD2.Path.RelativePath));
-                        foreach (ManagementObject wmi_HD3 in driveObject.Get())
+                        ManagementObjectSearcher logicalDiskSearcher = new ManagementObjectSearcher(String.Format("associators of {{{0}}} where AssocClass = Win32_LogicalDiskToPartition", partition.Path.RelativePath));
+                        foreach (ManagementObject logicalDisk in logicalDiskSearcher.Get())
                         {
                             ExtendedStorageInformation extendedStorageInformation = new ExtendedStorageInformation();
 
-                            extendedStorageInformation.Model = Convert.ToString(wmi_HD.Properties["Model"].Value);
-                            extendedStorageInformation.Interface = Convert.ToString(wmi_HD.Properties["InterfaceType"].Value);
+                            extendedStorageInformation.Model = Convert.ToString(diskDrive.Properties["Model"].Value);
+                            extendedStorageInformation.Interface = Convert.ToString(diskDrive.Properties["InterfaceType"].Value);
                             // WMI Access is a numeric code and is cast straight to AccessType.
-                            extendedStorageInformation.Access = (AccessType)Convert.ToUInt32(wmi_HD3.Properties["Access"].Value);
-                            extendedStorageInformation.Identifier = Convert.ToString(wmi_HD3.Properties["Name"].Value);
-                            extendedStorageInformation.FileSystem = Convert.ToString(wmi_HD3.Properties["FileSystem"].Value);
+                            extendedStorageInformation.Access = (AccessType)Convert.ToUInt32(logicalDisk.Properties["Access"].Value);
+                            extendedStorageInformation.Identifier = Convert.ToString(logicalDisk.Properties["Name"].Value);
+                            extendedStorageInformation.FileSystem = Convert.ToString(logicalDisk.Properties["FileSystem"].Value);
 
                             driveIdList.Add(extendedStorageInformation);
                         }
@@ -114,13 +114,13 @@ namespace Utilities.Hardware
             String usbDrive = driveLetter.TrimEnd('\\').TrimEnd(':');
             try
             {
-                ManagementObject pm = new ManagementObject("Win32_LogicalDisk.DeviceID=\"" + usbDrive + ":\"");
+                ManagementObject logicalDisk = new ManagementObject("Win32_LogicalDisk.DeviceID=\"" + usbDrive + ":\"");
 
-                if (pm != null)
+                if (logicalDisk != null)
                 {
-                    extendedStorageInformation.Access = (AccessType)Convert.ToUInt32(pm.Properties["Access"].Value);
-                    extendedStorageInformation.Identifier = Convert.ToString(pm.Properties["Name"].Value);
-                    extendedStorageInformation.FileSystem = Convert.ToString(pm.Properties["FileSystem"].Value);
+                    extendedStorageInformation.Access = (AccessType)Convert.ToUInt32(logicalDisk.Properties["Access"].Value);
+                    extendedStorageInformation.Identifier = Convert.ToString(logicalDisk.Properties["Name"].Value);
+                    extendedStorageInformation.FileSystem = Convert.ToString(logicalDisk.Properties["FileSystem"].Value);
                 }
             }
             catch (Exception ex)

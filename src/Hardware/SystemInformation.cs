@@ -20,17 +20,17 @@ namespace Utilities.Hardware
             try
             {
                 extendedSystemInfo = new ExtendedSystemInfo();
-                ManagementObjectSearcher searcher1 = new ManagementObjectSearcher("SELECT * FROM Win32_ComputerSystem");
-                ManagementObjectCollection moc1 = searcher1.Get();
-                ManagementObjectSearcher searcher2 = new ManagementObjectSearcher("SELECT * FROM Win32_ComputerSystemProduct");
-                ManagementObjectCollection moc2 = searcher2.Get();
+                ManagementObjectSearcher computerSystemSearcher = new ManagementObjectSearcher("SELECT * FROM Win32_ComputerSystem");
+                ManagementObjectCollection computerSystems = computerSystemSearcher.Get();
+                ManagementObjectSearcher computerSystemProductSearcher = new ManagementObjectSearcher("SELECT * FROM Win32_ComputerSystemProduct");
+                ManagementObjectCollection computerSystemProducts = computerSystemProductSearcher.Get();
 
-                foreach (ManagementObject mo in moc1)
+                foreach (ManagementObject mo in computerSystems)
                 {
                     extendedSystemInfo.ModelName = Convert.ToString(mo.Properties["Model"].Value).Trim();
                     extendedSystemInfo.Manufacturer = Convert.ToString(mo.Properties["Manufacturer"].Value).Trim();
                 }
-                foreach (ManagementObject mo in moc2)
+                foreach (ManagementObject mo in computerSystemProducts)
                 {
                     // Guid.Parse throws on a UUID that is not a valid GUID string; the catch then
                     // leaves Guid empty while ModelName and Manufacturer keep any value already
