@@ -24,7 +24,7 @@ namespace Utilities.Encryption
             byte[] plainTextBytes = Encoding.UTF8.GetBytes(textToEncrypt);
 
             // First, we must create a password, from which the key will be derived.
-            byte[] password2 = new PasswordDeriveBytes(password, saltValueBytes, hashAlgorithm, iterations).GetBytes(KeySize / 8);
+            byte[] keyBytes = new PasswordDeriveBytes(password, saltValueBytes, hashAlgorithm, iterations).GetBytes(KeySize / 8);
 
             // Create uninitialized Rijndael encryption object.
             RijndaelManaged symmetricKey = new RijndaelManaged();
@@ -38,7 +38,7 @@ namespace Utilities.Encryption
             // vector. Key size will be defined based on the number of the key 
             // bytes.
             byte[] cipherTextBytes = default(byte[]);
-            using (ICryptoTransform encryptor = symmetricKey.CreateEncryptor(password2, initVectorBytes))
+            using (ICryptoTransform encryptor = symmetricKey.CreateEncryptor(keyBytes, initVectorBytes))
             {
                 using (MemoryStream memoryStream = new MemoryStream())
                 {
@@ -92,7 +92,7 @@ namespace Utilities.Encryption
             // passphrase and salt value. The password will be created using
             // the specified hash algorithm. Password creation can be done in
             // several iterations.
-            byte[] password2 = new PasswordDeriveBytes(password, saltValueBytes, hashAlgorithm, iterations).GetBytes(KeySize / 8);
+            byte[] keyBytes = new PasswordDeriveBytes(password, saltValueBytes, hashAlgorithm, iterations).GetBytes(KeySize / 8);
 
             // Create uninitialized Rijndael encryption object.
             RijndaelManaged symmetricKey = new RijndaelManaged();
@@ -106,8 +106,8 @@ namespace Utilities.Encryption
             // vector. Key size will be defined based on the number of the key
             // bytes.
             byte[] plainTextBytes = new byte[cipherTextBytes.Length];
-            int cipherTextByteCount = 0;
-            using (ICryptoTransform decryptor = symmetricKey.CreateDecryptor(password2, initVectorBytes))
+            int decryptedByteCount = 0;
+            using (ICryptoTransform decryptor = symmetricKey.CreateDecryptor(keyBytes, initVectorBytes))
             {
                 // Define memory stream containing encrypted data.
                 using (MemoryStream memoryStream = new MemoryStream(cipherTextBytes))
@@ -118,9 +118,9 @@ namespace Utilities.Encryption
                         // Start decrypting; a read may return fewer bytes than asked, so read until
                         // the stream ends.
                         int bytesRead;
-                        while ((bytesRead = cryptoStream.Read(plainTextBytes, cipherTextByteCount, plainTextBytes.Length - cipherTextByteCount)) > 0)
+                        while ((bytesRead = cryptoStream.Read(plainTextBytes, decryptedByteCount, plainTextBytes.Length - decryptedByteCount)) > 0)
                         {
-                            cipherTextByteCount += bytesRead;
+                            decryptedByteCount += bytesRead;
                         }
 
                         // Close both streams.
@@ -133,7 +133,7 @@ namespace Utilities.Encryption
             symmetricKey.Clear();
 
             // Return decrypted string.   
-            return Encoding.UTF8.GetString(plainTextBytes, 0, cipherTextByteCount);
+            return Encoding.UTF8.GetString(plainTextBytes, 0, decryptedByteCount);
         }
         catch
             {
