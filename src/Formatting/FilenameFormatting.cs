@@ -44,7 +44,7 @@ namespace Utilities.Formatting
 
                 String extension = Path.GetExtension(desiredFileName);
                 // Each try starts from the original name, so suffixes never pile up.
-                String filename = desiredFileName.Substring(0, desiredFileName.Length - extension.Length) + string.Format($" ({iteration})");
+                String filename = desiredFileName.Substring(0, desiredFileName.Length - extension.Length) + $" ({iteration})";
 
                 filename = filename + extension;
                 fullPath = Path.Combine(directoryPath, filename);

@@ -9,8 +9,8 @@ namespace UsbEject
     {
         #region Fields
 
-        private readonly System.Lazy<System.Collections.Generic.IDictionary<string, string>> _logicalDrives;
-        private readonly System.Lazy<System.Collections.Generic.IReadOnlyCollection<Volume>> _volumes;
+        private readonly System.Lazy<IDictionary<string, string>> _logicalDrives;
+        private readonly System.Lazy<IReadOnlyCollection<Volume>> _volumes;
 
         #endregion Fields
 
@@ -25,7 +25,7 @@ namespace UsbEject
             // Both lists are built on first access only, so enumerating drives and devices costs
             // nothing until a caller reads them; the results are then cached for the life of this
             // instance.
-            _logicalDrives = new System.Lazy<System.Collections.Generic.IDictionary<string, string>>(this.GetLogicalDrives);
+            _logicalDrives = new System.Lazy<IDictionary<string, string>>(this.GetLogicalDrives);
             _volumes = new System.Lazy<IReadOnlyCollection<Volume>>(this.GetVolumes);
         }
 
